@@ -8,6 +8,7 @@ namespace DorraVan._Source.AudioSystems
         private int _capacity;
         private AudioSource _example;
         private Queue<AudioSource> _queue = new();
+        private List<AudioSource> _busy = new();
 
         public AudioPool(AudioSource example, int capacity)
         {
@@ -25,15 +26,26 @@ namespace DorraVan._Source.AudioSystems
         {
             if (_queue.Count > 0)
             {
-                return _queue.Dequeue();
+                var audio = _queue.Dequeue();
+                _busy.Add(audio);
+                return audio;
             }
 
             // Null means all copies are busy; callers must handle it.
             return null;
         }
 
+        /// <summary>
+        /// A copy handed out by GetFree that is still playing, or null.
+        /// </summary>
+        public AudioSource GetPlaying()
+        {
+            return _busy.Find(x => x.isPlaying);
+        }
+
         public void Return(AudioSource audio)
         {
+            _busy.Remove(audio);
             // Returned sources are not checked, so a duplicate return puts the same source in
             // twice.
             _queue.Enqueue(audio);

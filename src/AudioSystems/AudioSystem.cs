@@ -78,10 +78,21 @@ namespace DorraVan._Source.AudioSystems
             fx.AsyncAffect(source, tokenSource.Token);
         }
 
+        /// <summary>
+        /// A pooled key stands for one of its playing copies; the template itself never plays.
+        /// </summary>
+        private AudioSource Resolve(AudioSource source, out AudioPool pool)
+        {
+            pool = null;
+            return source != null && _audioPools.TryGetValue(source, out pool) ? pool.GetPlaying() : source;
+        }
+
         public void Stop(AudioSource source)
         {
-            // For a pooled key this stops only the template source, and the template itself is
-            // queued into the pool.
+            // For a pooled key this stops a playing copy and puts that copy back into the pool.
+            source = Resolve(source, out AudioPool pool);
+            if (source == null)
+                return;
             source.Stop();
             if (_audioSources.TryGetValue(source, out var cts))
             {
@@ -89,14 +100,12 @@ namespace DorraVan._Source.AudioSystems
                 _audioSources.Remove(source);
             }
 
-            if (_audioPools.ContainsKey(source))
-            {
-                _audioPools[source].Return(source);
-            }
+            pool?.Return(source);
         }
 
         public async UniTask StopWithEffect(AudioSource source, AudioEffect fx)
         {
+            source = Resolve(source, out AudioPool pool);
             if (source == null)
                 return;
 
@@ -114,10 +123,7 @@ namespace DorraVan._Source.AudioSystems
             await fx.AsyncAffect(source, tokenSource.Token);
             // Stop happens after the effect finishes, so a fade is heard fully first.
             source.Stop();
-            if (_audioPools.ContainsKey(source))
-            {
-                _audioPools[source].Return(source);
-            }
+            pool?.Return(source);
 
             // Removing after the await also drops an entry another call may have replaced
             // meanwhile.
@@ -126,6 +132,7 @@ namespace DorraVan._Source.AudioSystems
 
         public async UniTask PauseWithEffect(AudioSource source, AudioEffect fx)
         {
+            source = Resolve(source, out AudioPool pool);
             if (source == null)
                 return;
 
@@ -140,10 +147,7 @@ namespace DorraVan._Source.AudioSystems
 
             await fx.AsyncAffect(source, tokenSource.Token);
             source.Pause();
-            if (_audioPools.ContainsKey(source))
-            {
-                _audioPools[source].Return(source);
-            }
+            pool?.Return(source);
 
             Debug.Log("Removing");
             _audioSources.Remove(source);

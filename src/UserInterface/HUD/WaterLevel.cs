@@ -27,8 +27,9 @@ namespace DorraVan._Source.UserInterface.HUD
         
         private void OnWaterLevelChanged(float value)
         {
-            // Health 1 shows 0% and 0.25 shows 75%; the cast truncates, so 0.333 shows 66%.
-            var percent = (int)((1f - value) * 100f);
+            // Health 1 shows 0% and 0.25 shows 75%; rounded to the nearest whole percent, so 0.8
+            // shows 20% and 0.333 shows 67%.
+            var percent = Mathf.RoundToInt((1f - value) * 100f);
             waterLevelText.text = $"{percent}%";
         }
     }
