@@ -58,6 +58,11 @@ namespace UnityEngine
                 Play();
         }
 
+        private void OnDisable()
+        {
+            Stop();
+        }
+
         /// <summary>A clip that does not loop ends by itself.</summary>
         private void Update()
         {
