@@ -1,5 +1,6 @@
 // The console host: does the engine's part (loads the scene, runs the frames), turns typed commands into the player's keys and prints the screen.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
@@ -25,6 +26,7 @@ namespace Example
         public static void Main()
         {
             Scene.Load();
+            Engine.Frame();
             Console.WriteLine(Commands);
             Console.WriteLine(Look());
             string line;
@@ -73,12 +75,18 @@ namespace Example
             if (Time.timeScale == 0)
                 return "The game is paused: the player can't walk.";
             controller.Target = new Vector3(x, 0, z);
+            var heard = new HashSet<string>();
+            string[] before = Sounds().ToArray();
             for (int i = 0; i < 600 && controller.Target != null && Time.timeScale > 0; i++)
+            {
                 Engine.Frame();
+                heard.UnionWith(Sounds().Except(before));
+            }
             bool arrived = controller.Target == null;
             controller.Target = null;
             Engine.Frame();
-            return (arrived ? "The player is at " : "The player stopped at ") + Flat(controller.transform.position) + ".";
+            return (arrived ? "The player is at " : "The player stopped at ") + Flat(controller.transform.position) + "."
+                + (heard.Count > 0 ? " Heard on the way: " + string.Join(", ", heard) + "." : "");
         }
 
         private static string Click()
@@ -92,6 +100,9 @@ namespace Example
             Engine.Frame();
             return "Clicked the close button.";
         }
+
+        private static IEnumerable<string> Sounds() =>
+            Engine.FindAll<AudioSource>().Where(a => a.isPlaying).Select(a => a.name.Replace("(Clone)", " (copy)"));
 
         private static string Flat(Vector3 p) => string.Format(CultureInfo.InvariantCulture, "({0:0.0}, {1:0.0})", p.x, p.z);
 
@@ -124,7 +135,12 @@ namespace Example
             if (arrow != null)
                 s.AppendLine(string.Format(CultureInfo.InvariantCulture, "Power bar: {0:0.00}",
                     (arrow.anchoredPosition.y - Scene.BarLimits.x) / (Scene.BarLimits.y - Scene.BarLimits.x)));
-            s.AppendLine("Sounds: " + string.Join(", ", Engine.FindAll<AudioSource>().Where(a => a.isPlaying).Select(a => a.name.Replace("(Clone)", " (copy)"))));
+            s.AppendLine("Sounds: " + string.Join(", ", Sounds()));
+            Transform boat = Engine.FindAll<Transform>().First(t => t.name == "Boat model");
+            s.AppendLine(string.Format(CultureInfo.InvariantCulture, "Boat rocking: pitch {0:0.0}, roll {1:0.0}",
+                Mathf.DeltaAngle(0, boat.eulerAngles.x), Mathf.DeltaAngle(0, boat.eulerAngles.z)));
+            LineRenderer rope = Engine.FindAll<LineRenderer>().First();
+            s.AppendLine($"Rope from {Flat(rope.GetPosition(0))} to {Flat(rope.GetPosition(rope.positionCount - 1))}");
             s.Append("Resolution: " + Text("Resolution text")?.Replace("\n", " | "));
             return s.ToString();
         }
