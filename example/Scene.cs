@@ -140,7 +140,9 @@ namespace Example
             // The boat.
             NavMesh.AddWalkable(new Vector3(-3, 0, -4), new Vector3(3, 0, 4));
             var boatObject = Obj("Boat");
-            Add<BoatWaving>(Obj("Boat model", boatObject.transform));
+            var boatModel = Obj("Boat model", boatObject.transform);
+            boatModel.transform.rotation = Quaternion.Euler(0, -90, 0);
+            Add<BoatWaving>(boatModel);
             var water = Add<Water>(Obj("Water", boatObject.transform, 0, -0.5f, 0));
             var hole = Prefab<Hole>("Hole");
             Zone(hole.gameObject, 1f, eIndicator, hole.Interact);
