@@ -34,7 +34,7 @@ namespace UnityEngine
             _awake = false;
             _context = new LoopContext();
             SynchronizationContext.SetSynchronizationContext(_context);
-            Time.time = Time.unscaledTime = Time.deltaTime = Time.unscaledDeltaTime = 0;
+            Time.time = Time.deltaTime = Time.unscaledDeltaTime = 0;
             Time.timeScale = 1;
             Time.frameCount = 0;
             AI.NavMesh.Walkable.Clear();
@@ -70,7 +70,6 @@ namespace UnityEngine
             Time.frameCount++;
             Time.unscaledDeltaTime = Step;
             Time.deltaTime = Step * Time.timeScale;
-            Time.unscaledTime += Step;
             Time.time += Time.deltaTime;
             InputSystem.Keyboard.BeginFrame();
             RunStarts();

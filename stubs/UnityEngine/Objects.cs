@@ -136,8 +136,6 @@ namespace UnityEngine
 
         public Transform root => parent is null ? this : parent.root;
 
-        public int childCount => Children.Count;
-
         public Transform GetChild(int index) => Children[index];
 
         private Vector3 LossyScale => parent is null ? localScale : Vector3.Scale(parent.LossyScale, localScale);
