@@ -237,7 +237,7 @@ namespace Example
 
             // Bunnies.
             Add<LifeCycleSystem>(Obj("Life cycle"), "prefab", BunnyPrefab(alarm, eIndicator, poof, deadParticles, splash));
-            Add<BunnySpawner>(Obj("Bunny spawner"), "spawnRate", new Vector2(3, 6), "spawnRadius", 1.5f,
+            Add<BunnySpawner>(Obj("Bunny spawner"), "spawnRate", new Vector2(20, 30), "spawnRadius", 1.5f,
                 "spawnCenters", new[] { Obj("Spawn centre", null, 8.5f, 0, 14).transform });
 
             Add<MusicEffect>(Obj("Music"), "audioSource", collection.Ambient);

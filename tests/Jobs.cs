@@ -49,7 +49,7 @@ namespace Tests
             P.Until(() => first == null);
             Assert.InRange(Time.time, 7.9f, 8.2f);
             Assert.Contains("lost 1/5", P.Look);
-            P.Until(() => G.GameSessionResult.IsGameOver, max: 60);
+            P.Until(() => G.GameSessionResult.IsGameOver, max: 130);
             Assert.Equal(5, G.GameSessionResult.CurrentBunnyEliminated);
             Assert.Equal(0, Time.timeScale);
             P.Run(2);
@@ -86,8 +86,9 @@ namespace Tests
             Assert.DoesNotContain("Power bar", P.Look);
             Assert.Contains("Indicator E at (3.0, 0.0)", P.Look);
             P.Do("e");
+            float aimed = Time.time;
             P.Run(1.5f);
-            Assert.Equal(0.5f, P.Bar, 2);
+            Assert.Equal(Mathf.PingPong(Time.time - aimed, 1f), P.Bar, 2);
             P.Do("e");
         }
 
