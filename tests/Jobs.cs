@@ -64,6 +64,7 @@ namespace Tests
             Bunny b = P.Bunnies.Single();
             Transform net = Object.FindAnyObjectByType<FishingNet>().transform;
             var walker = Object.FindAnyObjectByType<ThirdPersonController>();
+            new GameObject("Driftwood").AddComponent<SphereCollider>().transform.position = new Vector3(6, 0, 0);
             P.Do("go 3 0");
             P.Until(() => b.transform.position.z <= 8);
             P.Do("e");

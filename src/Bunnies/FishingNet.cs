@@ -137,6 +137,8 @@ namespace DorraVan._Source.Bunnies
         private void OnTriggerEnter(Collider other)
         {
             Bunny bunny = other.GetComponent<Bunny>();
+            if (bunny == null)
+                return;
             // Removing Floating stops its drift and cancels its lifetime countdown, so a rescued
             // bunny is not ended later.
             Destroy(other.GetComponent<Floating>());

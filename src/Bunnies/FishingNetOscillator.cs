@@ -86,6 +86,7 @@ namespace DorraVan._Source.Bunnies
             _controller.enabled = true;
             PlayerControll.PlayerInput.OnFishingCompleted -= Click;
             _isActive = false;
+            _isStopped = true;
 
             fishingNet.Hide();
             distanceBar.Deactivate();
