@@ -137,7 +137,9 @@ namespace Tests
             Bunny b = P.Aboard()[0];
             b.Machine.EnterIn<BunnyTease>();
             P.Until(() => P.In<BunnyFall>(b), max: 3);
-            Assert.Single(Engine.FindAll<AlarmIndicator>());
+            AlarmIndicator alarm = Assert.Single(Engine.FindAll<AlarmIndicator>());
+            P.Run(0.5f);
+            Assert.InRange(alarm.transform.localScale.x, 0.0101f, 0.013f);
             P.Do("go -2 -1");
             Assert.Contains("Indicator E at (-3.0, -2.0)", P.Look);
             var seen = new List<string>();

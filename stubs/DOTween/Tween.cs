@@ -285,6 +285,12 @@ namespace DG.Tweening
             return tween;
         }
 
+        public static T SetTarget<T>(this T tween, object target) where T : Tween
+        {
+            tween.Target = target;
+            return tween;
+        }
+
         public static T SetLink<T>(this T tween, GameObject gameObject) where T : Tween
         {
             tween.Link = gameObject;

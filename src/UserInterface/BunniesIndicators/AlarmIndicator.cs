@@ -38,10 +38,10 @@ namespace DorraVan._Source.UserInterface.BunniesIndicators
 
         protected override void PlayIdle()
         {
-            _idleSequence = DOTween.Sequence();
-            // scaleMultiplier is an absolute scale, not a multiple of baseScale, so with the
-            // defaults it reaches 1.15 from 0.01.
-            _idleSequence.Append(transform.DOScale(scaleMultiplier, jumpDuration * 0.5f).SetEase(Ease.OutBack));
+            _idleSequence = DOTween.Sequence().SetTarget(transform);
+            // scaleMultiplier is a multiple of baseScale, so with the defaults the jump reaches
+            // 0.0115 from 0.01.
+            _idleSequence.Append(transform.DOScale(baseScale * scaleMultiplier, jumpDuration * 0.5f).SetEase(Ease.OutBack));
             // Y targets are read when the sequence is built, so the jump goes from rest Y to rest
             // Y + jumpHeight.
             _idleSequence.Join(transform.DOLocalMoveY(transform.localPosition.y + jumpHeight, jumpDuration * 0.5f));
@@ -53,8 +53,8 @@ namespace DorraVan._Source.UserInterface.BunniesIndicators
 
         public override void DisappearAndDestroy()
         {
-            // Only the idle loop is killed; an appear tween still running could overlap the
-            // disappear.
+            // Stops a running appear tween as well, so its completion does not start the idle loop.
+            DOTween.Kill(transform);
             _idleSequence?.Kill();
 
             var disappear = DOTween.Sequence();

@@ -35,7 +35,7 @@ namespace DorraVan._Source.UserInterface.InteractionsIndicators
             // position is captured first.
             transform.localPosition += Vector3.up * appearOffsetY;
 
-            var appear = DOTween.Sequence();
+            var appear = DOTween.Sequence().SetTarget(transform);
             appear.Append(transform.DOScale(baseScale, appearDuration).SetEase(Ease.OutBack));
             appear.Join(transform.DOLocalMove(targetLocalPos, appearDuration).SetEase(Ease.OutCubic));
             appear.OnComplete(PlayIdle);
@@ -44,7 +44,7 @@ namespace DorraVan._Source.UserInterface.InteractionsIndicators
 
         protected override void PlayIdle()
         {
-            _idleSequence = DOTween.Sequence();
+            _idleSequence = DOTween.Sequence().SetTarget(transform);
             _idleSequence.Append(transform.DOScale(scalePulse, hoverDuration * 0.5f).SetEase(Ease.InOutSine));
             // Both Y targets are read when the sequence is built, so it bobs between the rest Y
             // and rest Y + hoverHeight, e.g. 0 to 0.08.
