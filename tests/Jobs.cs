@@ -338,6 +338,14 @@ namespace Tests
             P.Run(0.5f);
             Assert.False(leak.isPlaying);
             Assert.Equal(1, leak.volume);
+            P.Boat.TakeDamage(new Vector3(1, 0, -1));
+            P.Run(0.1f);
+            P.Do("e");
+            P.Run(0.25f);
+            P.Boat.TakeDamage(new Vector3(-1, 0, 1));
+            P.Run(0.5f);
+            Assert.True(leak.isPlaying);
+            Assert.Equal(1, leak.volume);
         }
 
         [Fact]

@@ -156,6 +156,8 @@ namespace Tests
             foreach (Bunny b in six)
                 b.Machine.EnterIn<BunnyWander>();
             Assert.DoesNotContain(Engine.FindAll<AudioSource>(), s => s.isPlaying && s.name.StartsWith("RabbitGnawing"));
+            six[0].Machine.EnterIn<BunnyGnaw>();
+            Assert.Single(Engine.FindAll<AudioSource>(), s => s.isPlaying && s.name == "RabbitGnawing(Clone)");
         }
 
         [Fact]

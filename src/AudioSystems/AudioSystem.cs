@@ -43,6 +43,9 @@ namespace DorraVan._Source.AudioSystems
                 return;
             }
 
+            // A replay cancels a running stop fade, so the fade does not stop the sound after it.
+            if (_audioSources.TryGetValue(source, out var cts))
+                cts.Cancel();
             source.Play();
         }
 
@@ -121,12 +124,13 @@ namespace DorraVan._Source.AudioSystems
             _audioSources[source] = tokenSource;
 
             await fx.AsyncAffect(source, tokenSource.Token);
+            // A newer call cancelled this one and owns the source and its entry now.
+            if (tokenSource.IsCancellationRequested)
+                return;
             // Stop happens after the effect finishes, so a fade is heard fully first.
             source.Stop();
             pool?.Return(source);
 
-            // Removing after the await also drops an entry another call may have replaced
-            // meanwhile.
             _audioSources.Remove(source);
         }
 
@@ -146,6 +150,8 @@ namespace DorraVan._Source.AudioSystems
             _audioSources[source] = tokenSource;
 
             await fx.AsyncAffect(source, tokenSource.Token);
+            if (tokenSource.IsCancellationRequested)
+                return;
             source.Pause();
             pool?.Return(source);
 

@@ -17,6 +17,8 @@ namespace DorraVan._Source.AudioSystems.Effects
                 .SetUpdate(true)
                 .SetEase(Ease.Linear)
                 .Play();
+            // A cancelled effect stops its tween, so the next effect alone sets the pitch.
+            token.Register(() => t.Kill());
             while (t.IsActive() && t.IsPlaying() && !token.IsCancellationRequested)
             {
                 if (token.IsCancellationRequested)

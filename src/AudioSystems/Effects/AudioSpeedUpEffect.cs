@@ -19,6 +19,8 @@ namespace DorraVan._Source.AudioSystems.Effects
                 .DOPitch(1, duration)
                 .SetUpdate(true)
                 .Play();
+            // A cancelled effect stops its tween, so the next effect alone sets the pitch.
+            token.Register(() => t.Kill());
             // The loop ends once the tween completes; the token also aborts the yield.
             while (t.IsActive() && t.IsPlaying() && !token.IsCancellationRequested)
             {
