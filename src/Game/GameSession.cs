@@ -42,7 +42,7 @@ namespace DorraVan._Source.Game
             if (_isEnded) return;
 
             // Clamped at zero so the last tick reports 0 instead of a negative value.
-            Timer = Mathf.Clamp(Timer -= Time.deltaTime, 0f, Timer);
+            Timer = Mathf.Clamp(Timer - Time.deltaTime, 0f, Timer);
             OnTimerTick.OnNext(Timer);
 
             if (Timer <= 0)

@@ -33,8 +33,7 @@ namespace DorraVan._Source.Bunnies.Boat
 
             Debug.Log("Get Free point");
             // A dequeued point is out of the pool until ReleasePoint puts it back.
-            var p = _free.Dequeue();
-            point = p;
+            point = _free.Dequeue();
             return true;
         }
 
