@@ -69,9 +69,9 @@ namespace DorraVan._Source.AudioSystems
             // Running tweens on the source are killed so a new effect does not fight an old fade.
             DOTween.Kill(source, false);
 
-            if (_audioSources.TryGetValue(source, out var bSource))
+            if (_audioSources.TryGetValue(source, out var previousSource))
             {
-                bSource.Cancel();
+                previousSource.Cancel();
             }
 
             var tokenSource = new CancellationTokenSource();
@@ -112,11 +112,11 @@ namespace DorraVan._Source.AudioSystems
             if (source == null)
                 return;
 
-            if (_audioSources.TryGetValue(source, out var bSource))
+            if (_audioSources.TryGetValue(source, out var previousSource))
             {
                 // The earlier effect is cancelled before starting, so only this one changes the
                 // volume or pitch.
-                bSource.Cancel();
+                previousSource.Cancel();
                 _audioSources.Remove(source);
             }
 
@@ -140,9 +140,9 @@ namespace DorraVan._Source.AudioSystems
             if (source == null)
                 return;
 
-            if (_audioSources.TryGetValue(source, out var bSource))
+            if (_audioSources.TryGetValue(source, out var previousSource))
             {
-                bSource.Cancel();
+                previousSource.Cancel();
                 _audioSources.Remove(source);
             }
 

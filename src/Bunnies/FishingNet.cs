@@ -35,8 +35,8 @@ namespace DorraVan._Source.Bunnies
 
         private Collider _collider;
         private Vector3 _startPosition;
-        private Tween _fhishingTween;
-        private Sequence _model;
+        private Tween _fishingTween;
+        private Sequence _modelSequence;
 
         private Vector3 _baseModelPosition;
         private Vector3 _baseModelScale;
@@ -56,17 +56,17 @@ namespace DorraVan._Source.Bunnies
             _baseModelRotation = model.localRotation;
             _baseModelPosition = model.localPosition;
 
-            _model = DOTween.Sequence();
+            _modelSequence = DOTween.Sequence();
         }
 
         private void AnimateThrowingModel()
         {
             // Killing the running sequence stops a throw and a hide from tweening the model at the
             // same time.
-            _model?.Kill();
-            _model = DOTween.Sequence();
+            _modelSequence?.Kill();
+            _modelSequence = DOTween.Sequence();
 
-            _model.Append(model.DOLocalMove(finalModelPosition, modelThrowDuration).SetEase(Ease.Linear))
+            _modelSequence.Append(model.DOLocalMove(finalModelPosition, modelThrowDuration).SetEase(Ease.Linear))
                   .Join(model.DOLocalRotate(Vector3.zero, modelThrowDuration).SetEase(Ease.Linear))
                   .Join(model.DOScale(Vector3.one, modelThrowDuration).SetEase(Ease.Linear))
                   .Play();
@@ -74,10 +74,10 @@ namespace DorraVan._Source.Bunnies
 
         private void AnimateHidingModel()
         {
-            _model?.Kill();
-            _model = DOTween.Sequence();
+            _modelSequence?.Kill();
+            _modelSequence = DOTween.Sequence();
 
-            _model.Append(model.DOLocalMove(_baseModelPosition, modelThrowDuration).SetEase(Ease.Linear))
+            _modelSequence.Append(model.DOLocalMove(_baseModelPosition, modelThrowDuration).SetEase(Ease.Linear))
                   .Join(model.DOLocalRotate(
                       _baseModelRotation.eulerAngles,
                       modelThrowDuration).SetEase(Ease.Linear))
@@ -102,10 +102,10 @@ namespace DorraVan._Source.Bunnies
 
             AnimateThrowingModel();
 
-            _fhishingTween?.Kill();
+            _fishingTween?.Kill();
             // Snapping back to the start position makes every throw begin at the same place, even
             // if the previous hide had not finished.
-            _fhishingTween = transform.DOMove(point, throwDuration).From(_startPosition)
+            _fishingTween = transform.DOMove(point, throwDuration).From(_startPosition)
                                       .Play();
         }
 
@@ -113,10 +113,10 @@ namespace DorraVan._Source.Bunnies
         {
             AnimateHidingModel();
 
-            _fhishingTween?.Kill();
+            _fishingTween?.Kill();
             // The collider is turned off only when the return tween completes, so the net can
             // still catch on its way back.
-            _fhishingTween = transform.DOMove(_startPosition, throwDuration).OnComplete(() => SetColliderActive(false)).Play();
+            _fishingTween = transform.DOMove(_startPosition, throwDuration).OnComplete(() => SetColliderActive(false)).Play();
         }
 
         private async UniTask WaitForSpawnFX()

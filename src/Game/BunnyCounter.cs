@@ -43,24 +43,24 @@ namespace DorraVan._Source.Game
                 .AddTo(this);
         }
 
-        private void OnBunnyCreated(Bunny behaviour)
+        private void OnBunnyCreated(Bunny bunny)
         {
             CompositeDisposable disposable = new CompositeDisposable();
 
             // The count follows behaviour entries, not creation, so a rabbit still in the river
             // does not count.
-            behaviour.Machine.OnBehaviourEntered
+            bunny.Machine.OnBehaviourEntered
                 .Subscribe(OnBunnyCountChanged)
                 .AddTo(disposable);
 
-            _disposables.Add(behaviour, disposable);
+            _disposables.Add(bunny, disposable);
         }
 
-        private void OnBunnyReleased(Bunny behaviour)
+        private void OnBunnyReleased(Bunny bunny)
         {
             // Throws if the rabbit was never registered as created.
-            _disposables[behaviour].Dispose();
-            _disposables.Remove(behaviour);
+            _disposables[bunny].Dispose();
+            _disposables.Remove(bunny);
         }
 
         /// <summary>

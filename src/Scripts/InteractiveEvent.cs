@@ -54,7 +54,7 @@ namespace DorraVan._Source
         private void ShowUI()
         {
             ReleaseUI();
-            _shownIndicator = G.WorldUI.InteractionIndicatorFactory.SpawnEInteraction(transform.position, SpawnedIndicator);
+            _shownIndicator = G.WorldUI.InteractionIndicatorFactory.Spawn(transform.position, SpawnedIndicator);
         }
 
         public void ReleaseUI()

@@ -17,7 +17,7 @@ namespace DorraVan._Source.Tutorial
     {
         private Dictionary<Type, ImageTypes> _imageTypes = new Dictionary<Type, ImageTypes>();
         private Dictionary<Bunny, CompositeDisposable> _compositeDisposables = new Dictionary<Bunny, CompositeDisposable>();
-        private Dictionary<ImageTypes, bool> _canShowed = new Dictionary<ImageTypes, bool>();
+        private Dictionary<ImageTypes, bool> _shown = new Dictionary<ImageTypes, bool>();
 
         [SerializeField] private List<TutorialScreenOnBehaviour> tutorialScreenOnBehaviours;
 
@@ -34,7 +34,7 @@ namespace DorraVan._Source.Tutorial
 
             foreach (var item in tutorialScreenOnBehaviours)
             {
-                _canShowed.Add(item.ImageType, false);
+                _shown.Add(item.ImageType, false);
             }
 
             G.LifeCycleSystem.OnBunnyCreated
@@ -65,11 +65,11 @@ namespace DorraVan._Source.Tutorial
 
         }
 
-        private void OnBunnyReleased(Bunny newBunny)
+        private void OnBunnyReleased(Bunny bunny)
         {
             // Throws if the rabbit was released without a matching creation event.
-            var disposable = _compositeDisposables[newBunny];
-            _compositeDisposables.Remove(newBunny);
+            var disposable = _compositeDisposables[bunny];
+            _compositeDisposables.Remove(bunny);
             disposable.Dispose();
         }
 
@@ -79,7 +79,7 @@ namespace DorraVan._Source.Tutorial
 
             // Each image is shown at most once per session, since ChangeScreen sets its flag and
             // nothing clears it.
-            if (_imageTypes.ContainsKey(type) && !_canShowed[_imageTypes[type]])
+            if (_imageTypes.ContainsKey(type) && !_shown[_imageTypes[type]])
             {
                 ChangeScreen(_imageTypes[type]);
             }
@@ -87,7 +87,7 @@ namespace DorraVan._Source.Tutorial
 
         private void ChangeScreen(ImageTypes type)
         {
-            _canShowed[type] = true;
+            _shown[type] = true;
 
             G.HUD.Hide();
             G.CursorStates.Show();

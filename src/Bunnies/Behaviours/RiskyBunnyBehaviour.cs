@@ -24,7 +24,7 @@ namespace DorraVan._Source.Bunnies.Behaviours
         {
             InteractiveWrap.enabled = true;
             // The indicator is kept so the same instance can be released on exit or forced cancel.
-            _topAlarmIndicator = G.WorldUI.AlarmIndicatorFactory.SpawnEInteraction(Top.position, G.WorldUI.AlarmIndicatorFactory.EInteraction);
+            _topAlarmIndicator = G.WorldUI.AlarmIndicatorFactory.Spawn(Top.position, G.WorldUI.AlarmIndicatorFactory.EInteraction);
         }
 
         public override void Exit()

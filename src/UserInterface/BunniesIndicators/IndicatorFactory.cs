@@ -17,7 +17,7 @@ namespace DorraVan._Source.UserInterface.BunniesIndicators
         /// Instantiates whichever prefab is passed in with no rotation; the facing is set by
         /// Indicator.OnEnable.
         /// </summary>
-        public Indicator SpawnEInteraction(Vector3 position, Indicator indicator)
+        public Indicator Spawn(Vector3 position, Indicator indicator)
         {
             return UnityEngine.Object.Instantiate(indicator, position, Quaternion.identity);
         }
@@ -25,9 +25,9 @@ namespace DorraVan._Source.UserInterface.BunniesIndicators
         /// <summary>
         /// Removal is animated, so the object stays alive until the disappear animation ends.
         /// </summary>
-        public void Release(Indicator alarmIndicator)
+        public void Release(Indicator indicator)
         {
-            alarmIndicator.DisappearAndDestroy();
+            indicator.DisappearAndDestroy();
         }
     }
 }
